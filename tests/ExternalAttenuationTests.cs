@@ -28,10 +28,10 @@ namespace NationalInstruments.RFmx.InstrMX.Tests
                 impl.SelectActiveExternalAttenuationTable("", "cable");
                 impl.GetActiveTableName("", out active);
                 impl.GetExternalAttenuationTableType("", "cable", out int type);
-                impl.ConfigureExternalAttenuationInterpolationNearest("", "cable");
-                impl.GetExternalAttenuationTableActualValue("", out nearest);
                 impl.ConfigureExternalAttenuationInterpolationLinear("", "cable", (RFmxInstrMXLinearInterpolationFormat)0);
                 impl.GetExternalAttenuationTableActualValue("", out linear);
+                impl.ConfigureExternalAttenuationInterpolationNearest("", "cable");
+                impl.GetExternalAttenuationTableActualValue("", out nearest);
                 impl.ConfigureExternalAttenuationInterpolationSpline("", "cable");
                 impl.GetExternalAttenuationTableActualValue("", out spline);
                 Assert.Equal("cable", active);
