@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Text.Json;
 using Xunit;
 using static NationalInstruments.RFmx.InstrMX.Tests.TestSessions;
