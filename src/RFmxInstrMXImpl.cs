@@ -1230,8 +1230,8 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
         /// <summary>
         /// The first call uses fixed capacities: 16 personality IDs, 16 timestamps, and 4096
         /// characters for each of the three strings. It returns a snapshot handle and the real
-        /// counts. When the handle is nonzero, the arrays are trimmed to those counts, and the data
-        /// is read again from the cache with exact sizes.
+        /// counts. The arrays are trimmed to those counts. When the handle is nonzero, the data is
+        /// read again from the cache with exact sizes.
         /// </summary>
         internal Int32 GetInitiaitedSnapshotStrings(ref Int32[] personalityIDArray, out String signalNames, out String resultNames, out String snapshotIdentifiers, ref UInt64[] signalTimestampArray)
         {
@@ -1260,16 +1260,15 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
                                                                             signalTimestampArray: ref signalTimestampArray,
                                                                             numberOfElementsSignalTimestampArray: numberOfElementsStructArray,
                                                                             numberOfSignalTimestampsOut: out numberOfSignalTimestampsOut));
+            // Array.Resize keeps the leading elements and truncates or pads with zeros to the
+            // reported count.
+            Array.Resize<Int32>(ref personalityIDArray, numberOfInitiatedSnapshotsOut);
+            Array.Resize<UInt64>(ref signalTimestampArray, numberOfSignalTimestampsOut);
             // A zero snapshot handle means there is no cached snapshot. The results of the first
             // call are then returned as they are.
             if ((rmfxInstrMXError >= 0) && (snapshotHandle!=0))
             {
                 
-                // Array.Resize keeps the leading elements and truncates or pads with zeros to the
-                // reported count.
-                Array.Resize<Int32>(ref personalityIDArray, numberOfInitiatedSnapshotsOut);
-                Array.Resize<UInt64>(ref signalTimestampArray, numberOfSignalTimestampsOut);
-
                 rmfxInstrMXError = TestForError(RFmxInstrMXNativeMethods.GetSnapshotInfoFromCache(instrumentHandle: InstrumentHandle,
                                                                             snapshotHandle: snapshotHandle,
                                                                             personalityIDArray: ref personalityIDArray,

@@ -71,6 +71,8 @@ namespace NationalInstruments.RFmx.InstrMX.Tests
                 impl.CreateDefaultSignalConfiguration("snapA", 1);
                 impl.CreateDefaultSignalConfiguration("snapB", 2);
                 impl.GetInitiaitedSnapshotStrings(ref personalities, out string noNames, out _, out _, ref stamps);
+                Assert.Empty(personalities);
+                Assert.Empty(stamps);
                 Assert.Throws<ArgumentException>(() => impl.SelectActiveExternalAttenuationTable("", "none"));
                 impl.SendSoftwareEdgeStartTrigger();
 
