@@ -167,12 +167,18 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
 
         /// <summary>
         /// This closes the raw handle passed in, not necessarily InstrumentHandle. forceDestroy is
-        /// passed through to the native call.
+        /// passed through to the native call. When it is InstrumentHandle, that handle is marked
+        /// invalid so that disposing does not close it a second time.
         /// </summary>
         internal Int32 Close(IntPtr instrumentHandle, bool forceDestroy)
         {
-            return TestForError(RFmxInstrMXNativeMethods.Close(instrumentHandle: instrumentHandle,
+            Int32 rfmxInstrMXError = TestForError(RFmxInstrMXNativeMethods.Close(instrumentHandle: instrumentHandle,
                                                                        forceDestroy: forceDestroy));
+            if (instrumentHandle == InstrumentHandle.DangerousGetHandle())
+            {
+                InstrumentHandle.SetHandleAsInvalid();
+            }
+            return rfmxInstrMXError;
         }
 
         internal Int32 ExportSignal(Int32 exportSignalSource, String exportSignalOutputTerminal)

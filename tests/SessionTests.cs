@@ -96,9 +96,14 @@ namespace NationalInstruments.RFmx.InstrMX.Tests
         {
             string name = NewResourceName();
             var session = new RFmxInstrMX(name, "");
+            var closed = new RFmxInstrMX(name, "");
+            closed.Impl.Close(closed.Impl.InstrumentHandle.DangerousGetHandle(), false);
+            closed.Dispose();
+            session.Impl.PingServer(out bool alive);
             session.Dispose();
             session.Dispose();
 
+            Assert.True(alive);
             Assert.True(session.IsDisposed);
             Assert.False(RFmxInstrMX._sessionMap.ContainsKey(name));
             Assert.Throws<ObjectDisposedException>(() => session.Impl.PingServer(out _));
