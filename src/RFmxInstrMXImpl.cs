@@ -771,7 +771,6 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
             Int32 bufferSize = 0;
             Int32 rfmxInstrMXError = default(Int32);
             StringBuilder availablePathsBuffer = null;
-            string availablePathsAsCommaSeparatedString = "";
             rfmxInstrMXError = TestForError(RFmxInstrMXNativeMethods.GetAvailablePaths(instrumentHandle: InstrumentHandle, selectorString: selectorString, arraySize: bufferSize, availablePaths: availablePathsBuffer));
             if (rfmxInstrMXError >= 0)
             {
@@ -785,8 +784,7 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
             }
             // This point is reached only when no exception was thrown, so the buffer is set by
             // then.
-            availablePathsAsCommaSeparatedString = availablePathsBuffer.ToString();
-            availablePaths = RFmxInstrMXImpl.SplitStringByComma(availablePathsAsCommaSeparatedString);
+            availablePaths = RFmxInstrMXImpl.SplitStringByComma(availablePathsBuffer.ToString());
             return rfmxInstrMXError;
         }
 
@@ -803,7 +801,6 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
             Int32 numberOfPersonalitiesOut = 0;
             Int32[] personalityOut = null;
             StringBuilder signalNamesBuffer = null;
-            string signalNamesAsCommaSeparatedString = "";
             rfmxInstrMXError = TestForError(RFmxInstrMXNativeMethods.GetSignalConfigurationNames(instrumentHandle: InstrumentHandle, selectorString: selectorString, personalityFilter: personalityFilter, signalNames: signalNamesBuffer, arraySize: sizeOfSignalNamesBufferInput, numberOfSignalConfigurationsRequired: out numberOfSignalsConfigureNamesRequired, personality: ref personalityOut, numberOfPersonalitiesInput: sizeOfSignalNamesBufferInput, numberOfPersonalitiesOut: out numberOfPersonalitiesOut));
             if (rfmxInstrMXError >= 0)
             {
@@ -819,8 +816,7 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
                 // sizeOfSignalNamesBufferInput. That variable is not read afterwards.
                 rfmxInstrMXError = TestForError(RFmxInstrMXNativeMethods.GetSignalConfigurationNames(instrumentHandle: InstrumentHandle, selectorString: selectorString, personalityFilter: personalityFilter, signalNames: signalNamesBuffer, arraySize: numberOfSignalsConfigureNamesRequired, numberOfSignalConfigurationsRequired: out numberOfSignalsConfigureNamesRequired, personality: ref personality, numberOfPersonalitiesInput: numberOfPersonalitiesOut, numberOfPersonalitiesOut: out sizeOfSignalNamesBufferInput));
             }
-            signalNamesAsCommaSeparatedString = signalNamesBuffer.ToString();
-            signalNames = RFmxInstrMXImpl.SplitStringByComma(signalNamesAsCommaSeparatedString);
+            signalNames = RFmxInstrMXImpl.SplitStringByComma(signalNamesBuffer.ToString());
             return rfmxInstrMXError;
         }
 
@@ -1433,7 +1429,6 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
             Int32 bufferSize = 0;
             Int32 rfmxInstrMXError = default(Int32);
             StringBuilder availablePortsBuffer = null;
-            string availablePortsAsCommaSeparatedString = "";
             rfmxInstrMXError = TestForError(RFmxInstrMXNativeMethods.GetAvailablePorts(instrumentHandle: InstrumentHandle, selectorString: selectorString, arraySize: bufferSize, availablePorts: availablePortsBuffer));
             if (rfmxInstrMXError >= 0)
             {
@@ -1443,8 +1438,7 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
                 }
                 rfmxInstrMXError = TestForError(RFmxInstrMXNativeMethods.GetAvailablePorts(instrumentHandle: InstrumentHandle, selectorString: selectorString, arraySize: rfmxInstrMXError, availablePorts: availablePortsBuffer));
             }
-            availablePortsAsCommaSeparatedString = availablePortsBuffer.ToString();
-            availablePorts = RFmxInstrMXImpl.SplitStringByComma(availablePortsAsCommaSeparatedString);
+            availablePorts = RFmxInstrMXImpl.SplitStringByComma(availablePortsBuffer.ToString());
             return rfmxInstrMXError;
         }
         internal Int32 ConfigureExternalAttenuationInterpolationNearest(string selectorString,string tableName)
@@ -1495,7 +1489,6 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
             int bufferSize = 0;
             Int32 rfmxInstrMXError = default(Int32);
             StringBuilder calibrationPlaneNamesBuffer = null;
-            string calibrationPlaneNamesAsCommaSeparatedString = "";
             rfmxInstrMXError = TestForError(RFmxInstrMXNativeMethods.GetCalibrationPlaneNames(instrumentHandle: InstrumentHandle, selectorString: selectorString, arraySize: bufferSize, calibrationPlaneNames: calibrationPlaneNamesBuffer));
             if (rfmxInstrMXError >= 0)
             {
@@ -1505,8 +1498,7 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
                 }
                 rfmxInstrMXError = TestForError(RFmxInstrMXNativeMethods.GetCalibrationPlaneNames(instrumentHandle: InstrumentHandle, selectorString: selectorString, arraySize: rfmxInstrMXError, calibrationPlaneNames: calibrationPlaneNamesBuffer));
             }
-            calibrationPlaneNamesAsCommaSeparatedString = calibrationPlaneNamesBuffer.ToString();
-            calibrationPlaneNames = RFmxInstrMXImpl.SplitStringByComma(calibrationPlaneNamesAsCommaSeparatedString);
+            calibrationPlaneNames = RFmxInstrMXImpl.SplitStringByComma(calibrationPlaneNamesBuffer.ToString());
             return rfmxInstrMXError;
         }
         internal Int32 GetCalibrationPlaneEnabled(string selectorString, out Int32 calibrationPlaneEnabled)
@@ -1535,7 +1527,6 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
             Int32 bufferSize = 0;
             Int32 rfmxInstrMXError = default(Int32);
             StringBuilder externalAttenuationTableNamesBuffer = null;
-            string externalAttenuationTableNamesAsCommaSeparatedString = "";
             rfmxInstrMXError = TestForError(RFmxInstrMXNativeMethods.GetExternalAttenuationTableNames(instrumentHandle: InstrumentHandle, selectorString: selectorString, arraySize: bufferSize, externalAttenuationTableNames: externalAttenuationTableNamesBuffer));
             if (rfmxInstrMXError >= 0)
             {
@@ -1545,8 +1536,7 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
                 }
                 rfmxInstrMXError = TestForError(RFmxInstrMXNativeMethods.GetExternalAttenuationTableNames(instrumentHandle: InstrumentHandle, selectorString: selectorString, arraySize: rfmxInstrMXError, externalAttenuationTableNames: externalAttenuationTableNamesBuffer));
             }
-            externalAttenuationTableNamesAsCommaSeparatedString = externalAttenuationTableNamesBuffer.ToString();
-            externalAttenuationTableNames = RFmxInstrMXImpl.SplitStringByComma(externalAttenuationTableNamesAsCommaSeparatedString);
+            externalAttenuationTableNames = RFmxInstrMXImpl.SplitStringByComma(externalAttenuationTableNamesBuffer.ToString());
             return rfmxInstrMXError;
         }
         internal Int32 GetExternalAttenuationTableType(string selectorString, string tableName, out Int32 calibrationTableType)
@@ -1714,7 +1704,6 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
             Int32 numberOfPersonalitiesOut = 0;
             Int32[] personalityOut = null;
             StringBuilder listNamesBuffer = null;
-            string listNamesAsCommaSeparatedString = "";
             rfmxInstrMXError = TestForError(RFmxInstrMXNativeMethods.GetListNames(instrumentHandle: InstrumentHandle, selectorString: selectorString, personalityFilter: personalityFilter, listNames: listNamesBuffer, arraySize: sizeOfListNamesBufferInput, numberOfListsRequired: out numberOfListNamesRequired, personality: ref personalityOut, numberOfPersonalitiesInput: sizeOfListNamesBufferInput, numberOfPersonalitiesOut: out numberOfPersonalitiesOut));
             if (rfmxInstrMXError >= 0)
             {
@@ -1728,8 +1717,7 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
                 }
                 rfmxInstrMXError = TestForError(RFmxInstrMXNativeMethods.GetListNames(instrumentHandle: InstrumentHandle, selectorString: selectorString, personalityFilter: personalityFilter, listNames: listNamesBuffer, arraySize: numberOfListNamesRequired, numberOfListsRequired: out numberOfListNamesRequired, personality: ref personality, numberOfPersonalitiesInput: numberOfPersonalitiesOut, numberOfPersonalitiesOut: out sizeOfListNamesBufferInput));
             }
-            listNamesAsCommaSeparatedString = listNamesBuffer.ToString();
-            listNames = RFmxInstrMXImpl.SplitStringByComma(listNamesAsCommaSeparatedString);
+            listNames = RFmxInstrMXImpl.SplitStringByComma(listNamesBuffer.ToString());
             return rfmxInstrMXError;
         }
         internal Int32 CreateDefaultSignalConfiguration(String signalName, Int32 personalityID)
