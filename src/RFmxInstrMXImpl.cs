@@ -1216,8 +1216,7 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
         internal Int32 RegisterExternalRFSubsystemCallbacks(IntPtr externalRFSubsystemContext, IntPtr[] callbacks, Int32 callbackVersion)
         {
             int NumberOfPointers = ((callbacks != null)) ? callbacks.Length : 0;
-            Int32 rfmxInstrMXError = RFmxInstrMXNativeMethods.RegisterExternalRFSubsystemCallbacks(instrumentHandle: InstrumentHandle, externalRFSubsystemContext: externalRFSubsystemContext, callbacks: callbacks, numberOfPointers: NumberOfPointers, callbackVersion: callbackVersion);
-            return TestForError(rfmxInstrMXError);
+            return TestForError(RFmxInstrMXNativeMethods.RegisterExternalRFSubsystemCallbacks(instrumentHandle: InstrumentHandle, externalRFSubsystemContext: externalRFSubsystemContext, callbacks: callbacks, numberOfPointers: NumberOfPointers, callbackVersion: callbackVersion));
         }
         
 
@@ -1628,7 +1627,7 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
                 }
                 niRfsaHandles_New = new UInt32[actualArraySize];
                 rfmxInstrMXError = TestForError(RFmxInstrMXNativeMethods.GetNIRfsaSessionArray(instrumentHandle: InstrumentHandle, niRfsaHandles: ref niRfsaHandles_New, arraySize: actualArraySize, actualArraySize: out bufferSize));
-                niRfsaSessions = Array.ConvertAll<UInt32, IntPtr>(niRfsaHandles_New, delegate (uint value) { return new IntPtr((long)value); });
+                niRfsaSessions = Array.ConvertAll<UInt32, IntPtr>(niRfsaHandles_New, delegate (uint value) { return new IntPtr(value); });
             }
             return rfmxInstrMXError;
         }
@@ -1722,8 +1721,7 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
         }
         internal Int32 CreateDefaultSignalConfiguration(String signalName, Int32 personalityID)
         {
-            Int32 rfmxInstrMXError = RFmxInstrMXNativeMethods.CreateDefaultSignalConfiguration(instrumentHandle: InstrumentHandle, signalName: signalName, personalityID: personalityID);
-            return TestForError(rfmxInstrMXError);
+            return TestForError(RFmxInstrMXNativeMethods.CreateDefaultSignalConfiguration(instrumentHandle: InstrumentHandle, signalName: signalName, personalityID: personalityID));
         }
         /// <summary>
         /// A negative status throws. Zero or a positive status is returned unchanged, so callers
