@@ -168,7 +168,8 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
         /// <summary>
         /// This closes the raw handle passed in, not necessarily InstrumentHandle. forceDestroy is
         /// passed through to the native call. When it is InstrumentHandle, that handle is marked
-        /// invalid so that disposing does not close it a second time.
+        /// invalid and replaced by one of the same value that owns nothing, so disposing does not
+        /// close it a second time and later calls still reach the driver with the closed value.
         /// </summary>
         internal Int32 Close(IntPtr instrumentHandle, bool forceDestroy)
         {
@@ -177,6 +178,7 @@ namespace NationalInstruments.RFmx.InstrMX.Internal
             if (instrumentHandle == InstrumentHandle.DangerousGetHandle())
             {
                 InstrumentHandle.SetHandleAsInvalid();
+                _instrumentHandle = RFmxInstrMXHandle.CreateFromCHandle(instrumentHandle, false);
             }
             return rfmxInstrMXError;
         }

@@ -107,6 +107,15 @@ namespace NationalInstruments.RFmx.InstrMX.Tests
             Assert.True(session.IsDisposed);
             Assert.False(RFmxInstrMX._sessionMap.ContainsKey(name));
             Assert.Throws<ObjectDisposedException>(() => session.Impl.PingServer(out _));
+
+            using (var only = new RFmxInstrMX(name, ""))
+            {
+                only.Impl.Close(only.Impl.InstrumentHandle.DangerousGetHandle(), false);
+                var e = Assert.Throws<ArgumentException>(() => only.Impl.PingServer(out _));
+
+                Assert.EndsWith("-380598", e.Message);
+                Assert.False(RFmxInstrMX._sessionMap.ContainsKey(name));
+            }
         }
 
         [Fact]
